@@ -32,8 +32,8 @@ namespace SubMask
             // 后台异步获取应用配置（不阻塞主线程）
             _ = Task.Run(async () =>
             {
-                // These run in sequence on a pool thread; a throw in one skips the rest and is
-                // lost because the task is discarded.
+                // These run in sequence on a pool thread; each catches and logs its own failure,
+                // so one that fails does not skip the rest.
                 await ApiService.LoadUserData();
                 await ApiService.LoadConfigData();
                 await ApiService.LoadLicenseData();

@@ -7,10 +7,11 @@ namespace SubMask.Utils
 
         public const string WebSiteUrl = "https://www.app.example";
         /// <summary>
-        /// Request paths are appended with a leading slash, so with this trailing slash URLs
-        /// contain a double slash.
+        /// Read from SUBMASK_API_URL, else the real host; no trailing slash, since request paths
+        /// are appended with a leading slash.
         /// </summary>
-        public const string BaseUrl = "https://api.app.example/";
+        public static string BaseUrl =>
+            System.Environment.GetEnvironmentVariable("SUBMASK_API_URL") ?? "https://api.app.example";
         
         // 免费用户单词遮罩限制
         public static int FreeWordLimit { get; set; } = 50;
