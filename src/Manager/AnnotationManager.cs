@@ -30,11 +30,7 @@ namespace SubMask.Manager
         {
             foreach (var level in Enum.GetValues<WordLevelMask>())
             {
-                var path = AppPaths.GetTxt(level + ".txt");
-                if (!File.Exists(path))
-                    continue;
-
-                foreach (var line in File.ReadLines(path))
+                foreach (var line in File.ReadLines(AppPaths.GetTxt(level + ".txt")))
                 {
                     var parts = line.Split('\t', 2);
                     if (parts.Length == 2)

@@ -70,9 +70,6 @@ namespace SubMask.Manager
         private string Recognize()
         {
             var rect = CaptureRect;
-            if (rect.Width <= 0 || rect.Height <= 0)
-                return null;
-
             using var bitmap = new Bitmap(rect.Width, rect.Height);
             using (var graphics = Graphics.FromImage(bitmap))
             {

@@ -5,7 +5,6 @@ using Xunit;
 
 namespace SubMask.Tests
 {
-    [Collection("backend")]
     public class AnnotationTests
     {
         private const string Line = "I will abandon the experiment, believe me";

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
-using SubMask.Properties;
 using Xunit;
 
 // 测试共用一份用户设置和环境变量，不并行
@@ -23,7 +22,6 @@ namespace SubMask.Tests
             await _app.StartAsync();
             Url = _app.Urls.First();
             Environment.SetEnvironmentVariable("SUBMASK_API_URL", Url);
-            Settings.Default.Reset();
         }
 
         public async Task DisposeAsync() => await _app.DisposeAsync();

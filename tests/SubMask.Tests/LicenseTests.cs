@@ -6,7 +6,6 @@ using Xunit;
 
 namespace SubMask.Tests
 {
-    [Collection("backend")]
     public class LicenseTests
     {
         public LicenseTests()
