@@ -27,6 +27,9 @@ namespace SubMask.Utils
             // OnLoad decodes the whole image during EndInit, so disposing the stream afterwards is
             // allowed.
             bitmapImage.CacheOption = BitmapCacheOption.OnLoad;
+            // 按调用方要求的尺寸解码
+            bitmapImage.DecodePixelWidth = width;
+            bitmapImage.DecodePixelHeight = height;
             bitmapImage.EndInit();
 
             return bitmapImage;
