@@ -33,7 +33,7 @@ namespace SubMask.Views
             UpdateInfoText();
 
             // 版本号
-            VersionText.Text = "v1.0";
+            VersionText.Text = AppConfig.Version;
 
             // UUID
             UuidText.Text = "No. " + UUIDUtil.GetUUID();
