@@ -96,7 +96,6 @@ namespace SubMask.Views
                 // pay view.
                 if (response != null && response.Code == 200)
                 {
-                    var data = response.Data;
                     CreateQR(response.Data, payType);
                 }
                 else
